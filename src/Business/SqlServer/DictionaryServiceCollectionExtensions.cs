@@ -7,21 +7,17 @@ using GALREVAN.Dictionary.Business.Bank;
 using GALREVAN.Dictionary.Business.CarBrand;
 using GALREVAN.Dictionary.Business.Country;
 using GALREVAN.Dictionary.Business.Currency;
-using GALREVAN.Dictionary.Business.InventoryGroup;
 using GALREVAN.Dictionary.Business.Language;
 using GALREVAN.Dictionary.Business.Province;
 using GALREVAN.Dictionary.Business.ProvinceV2;
-using GALREVAN.Dictionary.Business.Publishers;
 using GALREVAN.Dictionary.Business.SqlServer.Implementations;
 using GALREVAN.Dictionary.Business.Timezones;
-using GALREVAN.Dictionary.Business.Vendor;
 using GALREVAN.Dictionary.BusinessSqlServer.Implementations;
 using GALREVAN.Dictionary.DB.Configs;
 using GALREVAN.Dictionary.DbSqlServer;
 using GALREVAN.Dictionary.FaQs.Business;
 using GALREVAN.Dictionary.SystemParameters.Business;
 using GALREVAN.Framework.Cache.Integrations;
-using GALREVAN.Framework.Common.Configs;
 
 namespace GALREVAN.Dictionary.Business.SqlServer;
 

@@ -8,7 +8,6 @@ using GALREVAN.Framework.Business;
 using GALREVAN.Framework.Cache;
 using GALREVAN.Framework.Common;
 using GALREVAN.Framework.DB.Extensions;
-using GALREVAN.Framework.Entities;
 
 namespace GALREVAN.Dictionary.BusinessSqlServer.Implementations;
 

@@ -1,0 +1,5 @@
+namespace GALREVAN.Dictionary.Business.Bank;
+
+public interface IBankRepository
+{
+}

@@ -1,0 +1,5 @@
+namespace GALREVAN.Dictionary.Business.CarBrand;
+
+public interface ICarBrandRepository
+{
+}

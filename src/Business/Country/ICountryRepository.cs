@@ -1,0 +1,5 @@
+namespace GALREVAN.Dictionary.Business.Country;
+
+public interface ICountryRepository
+{
+}

@@ -1,0 +1,5 @@
+namespace GALREVAN.Dictionary.Business.Currency;
+
+public interface ICurrencyRepository
+{
+}

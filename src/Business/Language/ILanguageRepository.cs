@@ -1,0 +1,5 @@
+namespace GALREVAN.Dictionary.Business.Language;
+
+public interface ILanguageRepository
+{
+}

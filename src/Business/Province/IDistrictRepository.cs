@@ -1,0 +1,5 @@
+namespace GALREVAN.Dictionary.Business.Province;
+
+public interface IDistrictRepository
+{
+}

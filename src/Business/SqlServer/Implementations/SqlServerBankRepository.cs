@@ -1,0 +1,7 @@
+using GALREVAN.Dictionary.Business.Bank;
+
+namespace GALREVAN.Dictionary.Business.SqlServer.Implementations;
+
+public class SqlServerBankRepository : IBankRepository
+{
+}

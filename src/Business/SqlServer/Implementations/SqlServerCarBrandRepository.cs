@@ -1,0 +1,7 @@
+using GALREVAN.Dictionary.Business.CarBrand;
+
+namespace GALREVAN.Dictionary.Business.SqlServer.Implementations;
+
+public class SqlServerCarBrandRepository : ICarBrandRepository
+{
+}

@@ -1,0 +1,7 @@
+using GALREVAN.Dictionary.Business.Country;
+
+namespace GALREVAN.Dictionary.Business.SqlServer.Implementations;
+
+public class SqlServerCountryRepository : ICountryRepository
+{
+}

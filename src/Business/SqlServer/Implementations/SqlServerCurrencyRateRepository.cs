@@ -1,0 +1,7 @@
+using GALREVAN.Dictionary.Business.Currency;
+
+namespace GALREVAN.Dictionary.Business.SqlServer.Implementations;
+
+public class SqlServerCurrencyRateRepository : ICurrencyRateRepository
+{
+}

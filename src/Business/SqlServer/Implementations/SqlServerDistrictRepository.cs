@@ -1,0 +1,7 @@
+using GALREVAN.Dictionary.Business.Province;
+
+namespace GALREVAN.Dictionary.Business.SqlServer.Implementations;
+
+public class SqlServerDistrictRepository : IDistrictRepository
+{
+}

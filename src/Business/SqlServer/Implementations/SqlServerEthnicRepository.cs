@@ -1,0 +1,7 @@
+using GALREVAN.Dictionary.Business.SqlServer.Interfaces;
+
+namespace GALREVAN.Dictionary.Business.SqlServer.Implementations;
+
+public class SqlServerEthnicRepository : IEthnicRepository
+{
+}

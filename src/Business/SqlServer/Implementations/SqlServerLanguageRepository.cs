@@ -1,0 +1,7 @@
+using GALREVAN.Dictionary.Business.Language;
+
+namespace GALREVAN.Dictionary.Business.SqlServer.Implementations;
+
+public class SqlServerLanguageRepository : ILanguageRepository
+{
+}

@@ -1,0 +1,5 @@
+namespace GALREVAN.Dictionary.Business.SqlServer.Interfaces;
+
+public interface ICustomsBranchRepository
+{
+}

@@ -1,0 +1,5 @@
+namespace GALREVAN.Dictionary.Business.Timezones;
+
+public interface ITimezoneRepository
+{
+}

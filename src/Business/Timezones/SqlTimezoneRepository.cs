@@ -1,0 +1,5 @@
+namespace GALREVAN.Dictionary.Business.Timezones;
+
+public class SqlTimezoneRepository : ITimezoneRepository
+{
+}

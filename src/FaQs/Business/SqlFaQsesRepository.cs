@@ -1,0 +1,5 @@
+namespace GALREVAN.Dictionary.FaQs.Business;
+
+public class SqlFaQsesRepository : IFaQsRepository
+{
+}

@@ -1,0 +1,5 @@
+namespace GALREVAN.Dictionary.SystemParameters.Business;
+
+public class SysParamService : ISysParamService
+{
+}
