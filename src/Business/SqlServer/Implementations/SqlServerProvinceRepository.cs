@@ -150,9 +150,7 @@ namespace GALREVAN.Dictionary.Business.SqlServer.Implementations
 
         public async Task<Entities.Province> FindAsync(string maTinhThanhPho)
         {
-            // Although the parameter is named maTinhThanhPho, the match is an exact comparison
-            // with NormalizedName.
-            return await _dataContext.Provinces.AsNoTracking().FirstOrDefaultAsync(x => x.NormalizedName == maTinhThanhPho);
+            return await _dataContext.Provinces.AsNoTracking().FirstOrDefaultAsync(x => x.MaTinhThanhPho == maTinhThanhPho);
         }
 
         public async Task<Entities.Province> SaveAsync(Entities.Province province)
