@@ -59,10 +59,8 @@ namespace GALREVAN.Dictionary.Business.SqlServer.Implementations
             var queryable = BuildQueryable(queryModel);
 
             // Thiết lập tham số sắp xếp và thứ tự            
-            if (string.IsNullOrWhiteSpace(queryModel.Sort) || queryModel.Sort.Equals("-RegionCode"))
+            if (string.IsNullOrWhiteSpace(queryModel.Sort) || queryModel.Sort.Equals("-Name"))
             {
-                // The default here is triggered by an empty sort or "-RegionCode", not by "-Name"
-                // as in GetAllAsync, so the two methods treat those sort values differently.
                 queryable = queryable.OrderBy(x => x.Name).ThenBy(x => x.ShortName);
             }
             else
@@ -151,10 +149,10 @@ namespace GALREVAN.Dictionary.Business.SqlServer.Implementations
             }
             else
             {
-                // Only these fields are copied; ProvinceCode on the stored row is kept.
+                // Every field but the id is copied over the stored row.
                 updatedProvince.Name = province.Name;
                 updatedProvince.ShortName = province.ShortName;
-                updatedProvince.ShortName = province.ShortName;
+                updatedProvince.ProvinceCode = province.ProvinceCode;
                 updatedProvince.PlaceType = province.PlaceType;
                 updatedProvince.RegionCode = province.RegionCode;
                 updatedProvince.CountryCode = province.CountryCode;
