@@ -5,26 +5,17 @@ using GALREVAN.Dictionary.FaQs.Business;
 using GALREVAN.Dictionary.SystemParameters.Business;
 using GALREVAN.Framework.Cache;
 using Microsoft.EntityFrameworkCore;
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace GALREVAN.Dictionary.Tests;
 
 public class RegistrationTests
 {
-    private static IConfiguration Configuration(params (string Key, string? Value)[] settings) =>
-        new ConfigurationBuilder()
-            .AddInMemoryCollection(settings.ToDictionary(x => x.Key, x => x.Value))
-            .Build();
-
-    private static readonly IConfiguration DictionaryDb =
-        Configuration(("DictionaryDbSettings:ConnectionString", "Server=dictionary"));
-
     [Fact]
     public void EveryRegisteredRepositoryResolvesToItsClassWithTheCacheAndTheDbContext()
     {
         var services = new ServiceCollection();
-        services.RegisterDictionarySqlServerDbServiceComponents(DictionaryDb);
+        services.RegisterDictionarySqlServerDbServiceComponents(SqliteDictionary.DictionaryDb);
         var registered = services
             .Where(x => x.ImplementationType?.Namespace?.StartsWith("GALREVAN.Dictionary") == true)
             .ToList();
@@ -50,7 +41,7 @@ public class RegistrationTests
         {
             settings.Add(("DictionaryDbSettings:ConnectionString", dictionary));
         }
-        var services = new ServiceCollection().RegisterDictionaryDbComponents(Configuration(settings.ToArray()));
+        var services = new ServiceCollection().RegisterDictionaryDbComponents(SqliteDictionary.Configuration(settings.ToArray()));
         using var scope = services.BuildServiceProvider().CreateScope();
 
         var context = scope.ServiceProvider.GetRequiredService<DictionarySqlDbContext>();
@@ -61,11 +52,11 @@ public class RegistrationTests
     [Fact]
     public void FaQsTimezoneAndSysParamRegistrationsEachStandAlone()
     {
-        AssertResolves(x => x.RegisterFaQsSqlDbServiceComponents(DictionaryDb),
+        AssertResolves(x => x.RegisterFaQsSqlDbServiceComponents(SqliteDictionary.DictionaryDb),
             typeof(IFaQsRepository), typeof(DictionarySqlDbContext));
-        AssertResolves(x => x.RegisterTimezoneServiceComponents(DictionaryDb),
+        AssertResolves(x => x.RegisterTimezoneServiceComponents(SqliteDictionary.DictionaryDb),
             typeof(ITimezoneRepository), typeof(ICacheService), typeof(DictionarySqlDbContext));
-        AssertResolves(x => x.RegisterSysParamServiceComponents(DictionaryDb),
+        AssertResolves(x => x.RegisterSysParamServiceComponents(SqliteDictionary.DictionaryDb),
             typeof(ISysParamRepository), typeof(ISysParamCategoryRepository), typeof(ISysParamService));
     }
 

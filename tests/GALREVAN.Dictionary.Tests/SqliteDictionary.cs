@@ -14,6 +14,14 @@ namespace GALREVAN.Dictionary.Tests;
 /// </summary>
 public sealed class SqliteDictionary : IDisposable
 {
+    public static IConfiguration Configuration(params (string Key, string? Value)[] settings) =>
+        new ConfigurationBuilder()
+            .AddInMemoryCollection(settings.ToDictionary(x => x.Key, x => x.Value))
+            .Build();
+
+    public static readonly IConfiguration DictionaryDb =
+        Configuration(("DictionaryDbSettings:ConnectionString", "Server=dictionary"));
+
     private readonly SqliteConnection _connection = new("DataSource=:memory:");
 
     private readonly ServiceProvider _provider;
@@ -21,10 +29,7 @@ public sealed class SqliteDictionary : IDisposable
     public SqliteDictionary()
     {
         _connection.Open();
-        var configuration = new ConfigurationBuilder()
-            .AddInMemoryCollection(new Dictionary<string, string?> { ["DictionaryDbSettings:ConnectionString"] = "Server=dictionary" })
-            .Build();
-        var services = new ServiceCollection().RegisterDictionarySqlServerDbServiceComponents(configuration);
+        var services = new ServiceCollection().RegisterDictionarySqlServerDbServiceComponents(DictionaryDb);
         services.RemoveAll<IDbContextOptionsConfiguration<DictionarySqlDbContext>>();
         services.ConfigureDbContext<DictionarySqlDbContext>(x => x.UseSqlite(_connection));
         _provider = services.BuildServiceProvider();
