@@ -95,5 +95,6 @@ public sealed class ProvinceRepositoryTests : IDisposable
 
         Assert.Null(await Call(x => x.FindAsync(_vientiane.Id)));
         Assert.Equal(3, (await Call(x => x.ListAllAsync(new ProvinceQueryModel()))).Count);
+        Assert.Null(await Call(x => x.DeleteAsync(_vientiane.Id)));
     }
 }

@@ -78,5 +78,6 @@ public sealed class ProvinceV2RepositoryTests : IDisposable
 
         Assert.Null(await Call(x => x.FindAsync(inserted.Id)));
         Assert.Equal(4, (await Call(x => x.ListAllAsync(new Provincev2QueryModel()))).Count);
+        Assert.Null(await Call(x => x.DeleteAsync(inserted.Id)));
     }
 }

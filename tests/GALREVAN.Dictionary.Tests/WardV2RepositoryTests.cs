@@ -69,5 +69,6 @@ public sealed class WardV2RepositoryTests : IDisposable
 
         Assert.Null(await Call(x => x.FindAsync(inserted.Id)));
         Assert.Equal(2, (await Call(x => x.FindByProvideCodeAsync("01"))).Count());
+        Assert.Null(await Call(x => x.DeleteAsync(inserted.Id)));
     }
 }

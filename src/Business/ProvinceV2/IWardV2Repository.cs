@@ -16,5 +16,5 @@ public interface IWardV2Repository
 
     Task<WardV2> SaveAsync(WardV2 ward);
 
-    Task<WardV2> DeleteAsync(Guid id);
+    Task<WardV2?> DeleteAsync(Guid id);
 }

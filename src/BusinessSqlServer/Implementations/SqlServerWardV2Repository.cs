@@ -101,10 +101,14 @@ public class SqlServerWardV2Repository : IWardV2Repository
         return ward;
     }
 
-    public async Task<WardV2> DeleteAsync(Guid id)
+    public async Task<WardV2?> DeleteAsync(Guid id)
     {
         // Tracked query, because Remove needs an entity the context tracks.
         var ward = await _dataContext.WardV2s.FirstOrDefaultAsync(x => x.Id == id);
+        if (ward == null)
+        {
+            return null;
+        }
         _dataContext.WardV2s.Remove(ward);
         await _dataContext.SaveChangesAsync();
 

@@ -230,6 +230,10 @@ namespace GALREVAN.Dictionary.Business.SqlServer.Implementations
             // This lookup is tracked and bypasses the cache so Remove can delete the loaded
             // entity.
             var province = await _dataContext.Provinces.FirstOrDefaultAsync(x => x.Id == id);
+            if (province == null)
+            {
+                return null;
+            }
             _dataContext.Provinces.Remove(province);
             await _dataContext.SaveChangesAsync();
             // The deleted entity is returned after its cached copy is dropped.

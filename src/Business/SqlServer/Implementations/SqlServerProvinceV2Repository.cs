@@ -167,6 +167,10 @@ namespace GALREVAN.Dictionary.Business.SqlServer.Implementations
         {
             // This is a tracked load that bypasses the cache, as Remove requires.
             var province = await _dataContext.ProvinceV2s.FirstOrDefaultAsync(x => x.Id == id);
+            if (province == null)
+            {
+                return null;
+            }
             _dataContext.ProvinceV2s.Remove(province);
             await _dataContext.SaveChangesAsync();
             InvalidCache(province.Id);
