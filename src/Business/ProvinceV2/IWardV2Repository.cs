@@ -12,7 +12,7 @@ public interface IWardV2Repository
 
     Task<WardV2?> FindByCodeAsync(string wardCode);
 
-    Task<IEnumerable<WardV2>> FindByProvideCodeAsync(string provideCode);
+    Task<IEnumerable<WardV2>> FindByProvideCodeAsync(string provinceCode);
 
     Task<WardV2> SaveAsync(WardV2 ward);
 

@@ -69,9 +69,9 @@ public class SqlServerWardV2Repository : IWardV2Repository
         return await _dataContext.WardV2s.AsNoTracking().FirstOrDefaultAsync(x => x.WardCode == wardCode);
     }
 
-    public async Task<IEnumerable<WardV2>> FindByProvideCodeAsync(string provideCode)
+    public async Task<IEnumerable<WardV2>> FindByProvideCodeAsync(string provinceCode)
     {
-        return await _dataContext.WardV2s.AsNoTracking().Where(x => x.ProvinceCode == provideCode).ToListAsync();
+        return await _dataContext.WardV2s.AsNoTracking().Where(x => x.ProvinceCode == provinceCode).ToListAsync();
     }
 
     public async Task<WardV2> SaveAsync(WardV2 ward)
